@@ -71,6 +71,9 @@ namespace DiskGarden
 			DirectoryInfo[] dirs = dir.GetDirectories();
 			foreach( DirectoryInfo di in dirs )
 				vol.AddDir( di );
+
+			// Folder and disk sizes are summed once the whole tree is read.
+			vol.GetSize();
 		}
 		#endregion
 

@@ -808,10 +808,11 @@ namespace DiskGarden
         {
             using (FrmAddCategory frm = new FrmAddCategory())
             {
+                // Read before the dialog, which takes the focus that SelectedNode rests on.
+                Node node = SelectedNode;
                 if (frm.ShowDialog(this) == DialogResult.OK)
                 {
                     Node newNode = null;
-                    Node node = SelectedNode;
                     // A new category goes under the selected category, otherwise under the root.
                     // Its parent is re-sorted so the new name lands in order.
                     if (node != null && node.Type == NodeType.Category)
@@ -834,6 +835,8 @@ namespace DiskGarden
         private void AddDisk()
         {
             FrmAddVolume frm = new FrmAddVolume();
+            // Read before the dialog, which takes the focus that SelectedNode rests on.
+            Node selectedNode = SelectedNode;
 
             if (frm.ShowDialog(this) == DialogResult.OK)
             {
@@ -841,7 +844,6 @@ namespace DiskGarden
                 // progress paths.
                 FrmWait.Start(this);
 
-                Node selectedNode = SelectedNode;
                 // This walks up to the nearest enclosing category. With a file inside a disk
                 // selected, the disk is added to the category holding that disk. With no category
                 // found, it goes to the root.
@@ -882,9 +884,10 @@ namespace DiskGarden
         {
             Node node = SelectedNode;
             if (node == null) return;
+            bool listFocused = listView.Focused;
             PropertiesOpen(node);
             // The list item's text is not rebound to the node, so a rename is copied over by hand.
-            if (listView.Focused) listView.FocusedItem.Text = node.Name;
+            if (listFocused) listView.FocusedItem.Text = node.Name;
         }
 
         private void DeleteSelected()

@@ -183,6 +183,10 @@ namespace DiskGarden
             thread.Priority = ThreadPriority.AboveNormal;
             thread.SetApartmentState(ApartmentState.MTA); // tak musi być, żeby nie było błędów!
             thread.Start(); // start metodą delegata
+
+            // Waits for the window, so that a Stop right after a short scan finds it and closes it.
+            while (thread.IsAlive && (frmWait == null || !frmWait.IsHandleCreated))
+                Thread.Sleep(10);
         }
         
 
