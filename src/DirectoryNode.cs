@@ -184,6 +184,7 @@ namespace DiskGarden
 		internal override void WriteXml(XmlWriter xml)
 		{
 			WriteXmlAttributes(xml);
+			xml.WriteAttributeString("attr", ((int)Attributes).ToString() );
 			WriteXmlTags(xml);
 
 			if (Files != null && Files.Count > 0)

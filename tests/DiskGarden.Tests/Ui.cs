@@ -195,11 +195,12 @@ namespace DiskGarden.Tests
 		}
 
 		/// <summary>
-		/// One line per node: its kind, place, size, comment and tags.
+		/// One line per node: its kind, place, size, comment, tags and file attributes.
 		/// </summary>
 		public static string Dump(Node node)
 		{
 			string s = node.Type + " " + node.Name + " " + node.Size + " " + node.Comment + " [" + string.Join(",", node.Tags) + "] " +
+				(node is FileNode ? ((FileNode)node).Attributes + " " : "") +
 				(node.Parent == null ? "" : node.Parent.Name) + "\n";
 			if (node is CategoryNode)
 			{
