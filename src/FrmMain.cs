@@ -577,6 +577,7 @@ namespace DiskGarden
             // saveDialog
             // 
             this.saveDialog.DefaultExt = "dgc";
+            this.saveDialog.SupportMultiDottedExtensions = true;
             this.saveDialog.Filter = "DiskGarden Catalog .DGC|*.dgc|DiskGarden Import/Export Backup XML.GZ|*.xml.gz";
             // 
             // treeView
@@ -776,6 +777,8 @@ namespace DiskGarden
         {
             if (exportXML) saveDialog.Filter = dialogFilter2;
             else saveDialog.Filter = dialogFilter1;
+            // A name typed without an extension gets the chosen format's own.
+            saveDialog.DefaultExt = exportXML ? "xml.gz" : "pdc";
 
             if (saveDialog.ShowDialog() == DialogResult.OK)
             {
@@ -834,32 +837,34 @@ namespace DiskGarden
 
         private void AddDisk()
         {
-            FrmAddVolume frm = new FrmAddVolume();
-            // Read before the dialog, which takes the focus that SelectedNode rests on.
-            Node selectedNode = SelectedNode;
-
-            if (frm.ShowDialog(this) == DialogResult.OK)
+            using (FrmAddVolume frm = new FrmAddVolume())
             {
-                // The wait form must be started before scanning so root_NodeAdded can show
-                // progress paths.
-                FrmWait.Start(this);
+                // Read before the dialog, which takes the focus that SelectedNode rests on.
+                Node selectedNode = SelectedNode;
 
-                // This walks up to the nearest enclosing category. With a file inside a disk
-                // selected, the disk is added to the category holding that disk. With no category
-                // found, it goes to the root.
-                while (selectedNode != null && !(selectedNode is CategoryNode))
+                if (frm.ShowDialog(this) == DialogResult.OK)
                 {
-                    selectedNode = selectedNode.Parent;
-                }
-                if (!(selectedNode is CategoryNode)) selectedNode = root;
+                    // The wait form must be started before scanning so root_NodeAdded can show
+                    // progress paths.
+                    FrmWait.Start(this);
 
-                // BeginUpdate and EndUpdate keep the tree from redrawing for each node added
-                // during the scan.
-                treeView.BeginUpdate();
-                ((CategoryNode)selectedNode).AddVolume(frm.Path, frm.VolumeName);
-                ((CategoryNode)selectedNode).Sort();
-                treeView.EndUpdate();
-                FrmWait.Stop();
+                    // This walks up to the nearest enclosing category. With a file inside a disk
+                    // selected, the disk is added to the category holding that disk. With no category
+                    // found, it goes to the root.
+                    while (selectedNode != null && !(selectedNode is CategoryNode))
+                    {
+                        selectedNode = selectedNode.Parent;
+                    }
+                    if (!(selectedNode is CategoryNode)) selectedNode = root;
+
+                    // BeginUpdate and EndUpdate keep the tree from redrawing for each node added
+                    // during the scan.
+                    treeView.BeginUpdate();
+                    ((CategoryNode)selectedNode).AddVolume(frm.Path, frm.VolumeName);
+                    ((CategoryNode)selectedNode).Sort();
+                    treeView.EndUpdate();
+                    FrmWait.Stop();
+                }
             }
         }
 

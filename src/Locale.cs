@@ -76,10 +76,12 @@ namespace DiskGarden
 				{
 					// Reading LanguageFile runs the Options static constructor, so options.xml is
 					// read before the language file.
-					System.IO.FileStream fs = new System.IO.FileStream(DiskGarden.Options.LanguageFile,System.IO.FileMode.Open);
-					System.Xml.Serialization.XmlSerializer xmls = new XmlSerializer(typeof(Locale));
-					locale = (Locale)xmls.Deserialize(fs);
-					fs.Close();
+					using (System.IO.FileStream fs = new System.IO.FileStream(DiskGarden.Options.LanguageFile,System.IO.FileMode.Open))
+					{
+						System.Xml.Serialization.XmlSerializer xmls = new XmlSerializer(typeof(Locale));
+						locale = (Locale)xmls.Deserialize(fs);
+						fs.Close();
+					}
 				}
 				catch(Exception)
 				{

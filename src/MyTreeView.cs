@@ -257,6 +257,9 @@ namespace DiskGarden
 				if (!(newNode.Tag is CategoryNode))
 				{
 					e.Effect = DragDropEffects.None;
+					if (dragdrop_prevNode != null)
+						dragdrop_prevNode.BackColor = System.Drawing.Color.Empty;
+					dragdrop_prevNode = null;
 				}
 				else
 				{ 
@@ -309,6 +312,7 @@ namespace DiskGarden
 			base.OnDragDrop(e);
 			if (dragdrop_prevNode != null)
 				dragdrop_prevNode.BackColor = System.Drawing.Color.Empty;
+			dragdrop_prevNode = null;
 
 			TreeNode source, newTreeNode;
 			source = e.Data.GetData(typeof(TreeNode)) as TreeNode;
@@ -347,6 +351,7 @@ namespace DiskGarden
 			base.OnDragLeave(e);
 			if (dragdrop_prevNode != null)
 				dragdrop_prevNode.BackColor = System.Drawing.Color.Empty;
+			dragdrop_prevNode = null;
 		}
 
 		TreeNode FindTreeNode(int x, int y)

@@ -27,10 +27,12 @@ namespace DiskGarden
 		{
 			try
 			{
-				System.IO.FileStream fs = new System.IO.FileStream(filename,System.IO.FileMode.Open);
-				System.Xml.Serialization.XmlSerializer xmls = new XmlSerializer(typeof(Options));
-				options = (Options)xmls.Deserialize(fs);
-				fs.Close();
+				using (System.IO.FileStream fs = new System.IO.FileStream(filename,System.IO.FileMode.Open))
+				{
+					System.Xml.Serialization.XmlSerializer xmls = new XmlSerializer(typeof(Options));
+					options = (Options)xmls.Deserialize(fs);
+					fs.Close();
+				}
 			}
 			catch(Exception)
 			{

@@ -65,6 +65,18 @@ namespace DiskGarden.Tests
 			timer.Start();
 		}
 
+		/// <summary>
+		/// Types a name into the file dialog when it shows, and confirms it.
+		/// </summary>
+		public static void Name(FileDialog dialog, string name)
+		{
+			When(f => f.GetType().Name == "DialogForm", f =>
+			{
+				Get<ComboBox>(dialog, "fileNameComboBox").Text = name;
+				Get<Button>(dialog, "openSaveButton").PerformClick();
+			});
+		}
+
 		public static void Until(Func<bool> done)
 		{
 			for (int i = 0; i < 500 && !done(); i++)

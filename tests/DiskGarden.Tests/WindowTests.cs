@@ -37,6 +37,21 @@ namespace DiskGarden.Tests
 		}
 
 		[Fact]
+		public void SaveAsAndExportGiveANameWithoutExtensionTheirFormatsOwn()
+		{
+			main = Ui.Main(disk.Saved());
+			FileDialog dialog = Ui.Get<FileDialog>(main, "saveDialog");
+
+			Ui.Name(dialog, disk.In("copy"));
+			Ui.Call(main, "SaveAsFile", false);
+			Ui.Name(dialog, disk.In("backup"));
+			Ui.Call(main, "SaveAsFile", true);
+
+			Assert.Equal(Disk.Dump(Ui.Root(main)), Disk.Dump(RootNode.LoadFromFile(disk.In("copy.pdc"))));
+			Assert.Equal(Disk.Dump(Ui.Root(main)), Disk.Dump(RootNode.LoadFromXml(disk.In("backup.xml.gz"))));
+		}
+
+		[Fact]
 		public void NewEmptiesTheCatalogue()
 		{
 			main = Ui.Main(disk.Saved());
@@ -100,6 +115,9 @@ namespace DiskGarden.Tests
 			Assert.Equal(1818, vol.Size);
 			Ui.Tree(main).SelectedNode = Ui.Tree(main).FindTreeNode(vol);
 			Assert.Contains(Ui.List(main).Items.Cast<ListViewItem>(), i => i.Text == "song.mp3" && i.SubItems[1].Text.Trim() == "1 500");
+			// A scan that ends before the wait window has shown.
+			FrmWait.Start(main);
+			FrmWait.Stop();
 			Thread.Sleep(300);
 			Application.DoEvents();
 			Assert.False(FrmWait.IsStarted());
