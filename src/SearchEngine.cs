@@ -32,19 +32,19 @@ namespace DiskGarden
 			stringComparison = StringComparison.CurrentCultureIgnoreCase;
 		}
 
-		public void SetPreferences(bool byName, bool byTags, bool ingoreCase)
+		public void SetPreferences(bool byName, bool byTags, bool ignoreCase)
 		{
 			this.byName = byName;
 			this.byTags = byTags;
 
-			if (ingoreCase) stringComparison = StringComparison.CurrentCultureIgnoreCase;
+			if (ignoreCase) stringComparison = StringComparison.CurrentCultureIgnoreCase;
 			else stringComparison = StringComparison.CurrentCulture;
 		}
 
 		public void StartSearch(string word)
 		{
 			this.word = word;
-			thread = new System.Threading.Thread(Search0);
+			thread = new System.Threading.Thread(SearchThread);
 			thread.Priority = System.Threading.ThreadPriority.Lowest;
 			// As a background thread, a running search does not keep the process alive on exit.
 			thread.IsBackground = true;
@@ -64,11 +64,11 @@ namespace DiskGarden
 			}
 		}
 
-		void Search0()
+		void SearchThread()
 		{
 			try
 			{
-				Search2(root);
+				Search(root);
 			}
 			finally
 			{
@@ -83,20 +83,18 @@ namespace DiskGarden
 		}
 
 
-		void Search2(object nodeObj)
+		void Search(Node node)
 		{
-			Node node = (Node)nodeObj;
-
 			// Categories and the root are only walked, never matched. Directories and volumes are
 			// matched and then walked.
 			if (node.Type == NodeType.Category || node.Type == NodeType.Root)
 			{ 
 				CategoryNode cNode = (CategoryNode)node;
 				foreach (CategoryNode n in cNode.Categories)
-					Search2(n);
+					Search(n);
 
 				foreach (VolumeNode n in cNode.Volumes)
-					Search2(n);
+					Search(n);
 			}
 
 			
@@ -105,10 +103,10 @@ namespace DiskGarden
 				CheckNode(node);
 				DirectoryNode dNode = (DirectoryNode)node;
 				for (int i = 0; i < dNode.Dirs.Count; i++)
-					Search2(dNode.Dirs[i]);
+					Search(dNode.Dirs[i]);
 
 				for (int i = 0; i < dNode.Files.Count; i++)
-					Search2(dNode.Files[i]);
+					Search(dNode.Files[i]);
 			}
 
 			else
