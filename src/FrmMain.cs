@@ -11,8 +11,8 @@ namespace DiskGarden
 {
     public class FrmMain : Form
     {
-        const string dialogFilter1 = "Persian Disk Catalog .PDC|*.pdc";
-        const string dialogFilter2 = "Persian Disk Catalog Import/Export Backup XML.GZ|*.xml.gz";
+        const string catalogFilter = "Persian Disk Catalog .PDC|*.pdc";
+        const string xmlBackupFilter = "Persian Disk Catalog Import/Export Backup XML.GZ|*.xml.gz";
         
         private System.ComponentModel.IContainer components = null;
         
@@ -730,8 +730,8 @@ namespace DiskGarden
         {
             // One dialog serves both formats, so the filter is reset on every call. This overrides
             // the filter set in the designer.
-            if (importXML) openDialog.Filter = dialogFilter2;
-            else openDialog.Filter = dialogFilter1;
+            if (importXML) openDialog.Filter = xmlBackupFilter;
+            else openDialog.Filter = catalogFilter;
 
             if (openDialog.ShowDialog() == DialogResult.OK)
             {
@@ -775,8 +775,8 @@ namespace DiskGarden
 
         private void SaveAsFile(bool exportXML)
         {
-            if (exportXML) saveDialog.Filter = dialogFilter2;
-            else saveDialog.Filter = dialogFilter1;
+            if (exportXML) saveDialog.Filter = xmlBackupFilter;
+            else saveDialog.Filter = catalogFilter;
             // A name typed without an extension gets the chosen format's own.
             saveDialog.DefaultExt = exportXML ? "xml.gz" : "pdc";
 
