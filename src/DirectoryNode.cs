@@ -31,12 +31,8 @@ namespace DiskGarden
 
 		protected bool CheckAttributes(FileAttributes attributes)
 		{
-			return (!Options.AllowHiddenFiles
-				? ((int)attributes & 2) != 2
-				: true) &&
-				(!Options.AllowSystemFiles
-				? ((int)attributes & 4) != 4
-				: true);
+			return (Options.AllowHiddenFiles || (attributes & FileAttributes.Hidden) == 0) &&
+				(Options.AllowSystemFiles || (attributes & FileAttributes.System) == 0);
 		}
 
 		public void AddFile(FileInfo F)

@@ -213,11 +213,11 @@ namespace DiskGarden
             // the image list keys.
             switch (type)
             {
-                case NodeType.Volume: return "cd";
-                case NodeType.Directory: return "folder";
-                case NodeType.File: return "file";
-                case NodeType.Category: return "category";
-                default: return "file";
+                case NodeType.Volume: return Icons.Cd;
+                case NodeType.Directory: return Icons.Folder;
+                case NodeType.File: return Icons.File;
+                case NodeType.Category: return Icons.Category;
+                default: return Icons.File;
             }
         }
 
