@@ -24,7 +24,6 @@ namespace DiskGarden
 		
 		public CategoryNode()
 		{
-			name = @name;
 			type = NodeType.Category;
 			
 			// Both lists always exist after construction, since ReadXml and the add methods append
@@ -64,12 +63,10 @@ namespace DiskGarden
 			// Listeners are notified before the scan, while the volume is still empty.
 			Root.InvokeNodeAdded(vol);
 			
-			FileInfo[] fis = dir.GetFiles();
-			foreach( FileInfo fi in fis )
+			foreach( FileInfo fi in dir.GetFiles() )
 				vol.AddFile(fi);
 						
-			DirectoryInfo[] dirs = dir.GetDirectories();
-			foreach( DirectoryInfo di in dirs )
+			foreach( DirectoryInfo di in dir.GetDirectories() )
 				vol.AddDir( di );
 
 			// Folder and disk sizes are summed once the whole tree is read.
