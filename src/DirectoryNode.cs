@@ -179,9 +179,7 @@ namespace DiskGarden
 		/// </summary>
 		internal override void WriteXml(XmlWriter xml)
 		{
-			WriteXmlAttributes(xml);
-			xml.WriteAttributeString("attr", ((int)Attributes).ToString() );
-			WriteXmlTags(xml);
+			base.WriteXml(xml);
 
 			if (Files != null && Files.Count > 0)
 			{
